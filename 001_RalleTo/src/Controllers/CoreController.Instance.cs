@@ -1,0 +1,5 @@
+namespace RalleTo.Controllers;
+
+public partial class CoreController : IAppController
+{
+}
