@@ -1,6 +1,7 @@
 using clUtils.gui;
 using clUtils.log;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
+using H.NotifyIcon.Core;
 using RalleTo.Controllers;
 using RalleTo.Plugins;
 using RalleTo.Resources;
@@ -139,11 +140,11 @@ namespace RalleTo
             catch (NotAllowMultipleTileException)
             {
                 // Errors end here as balloon tips, so no exception leaves a menu handler.
-                taskbarIcon.ShowBalloonTip(Strings.ALERT_TITLE_CREATE_TILE, string.Format(Strings.ALERT_NOTALLOWMULTIPLETILE, pluginName), BalloonIcon.Error);
+                taskbarIcon.ShowNotification(Strings.ALERT_TITLE_CREATE_TILE, string.Format(Strings.ALERT_NOTALLOWMULTIPLETILE, pluginName), NotificationIcon.Error);
             }
             catch (Exception ex)
             {
-                taskbarIcon.ShowBalloonTip(Strings.ALERT_TITLE_CREATE_TILE, string.Format(Strings.ALERT_EXCEPTION, ex.ToString(), ex.Message), BalloonIcon.Error);
+                taskbarIcon.ShowNotification(Strings.ALERT_TITLE_CREATE_TILE, string.Format(Strings.ALERT_EXCEPTION, ex.ToString(), ex.Message), NotificationIcon.Error);
             }
         }
 
@@ -168,6 +169,8 @@ namespace RalleTo
                     ContextMenu = this.CreateContextMenu(),
                     MenuActivation = PopupActivationMode.LeftOrRightClick
                 };
+                // A TaskbarIcon made in code only appears once it is created; false keeps efficiency mode off.
+                this.taskbarIcon.ForceCreate(false);
 
                 AppControllerProvider.Instance.RestoreSession();
             }

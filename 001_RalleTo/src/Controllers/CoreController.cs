@@ -363,8 +363,8 @@ public partial class CoreController : IAppController
         // Shown before the blur is applied.
         wnd.Show();
 
-        // An explicit effect type wins. Otherwise UseAeroGlass picks BACKDROP or NONE.
-        var aeroType = (Config.AeroglassEffectType is not AppConfig.AeroGlassType.NONE) ? Config.AeroglassEffectType : (Config.UseAeroGlass) ? AppConfig.AeroGlassType.BACKDROP : AppConfig.AeroGlassType.NONE;
+        // An explicit effect type wins. Otherwise UseAeroGlass picks BLUR_BEHIND or NONE.
+        var aeroType = (Config.AeroglassEffectType is not AppConfig.AeroGlassType.UNDEFINED) ? Config.AeroglassEffectType : (Config.UseAeroGlass) ? AppConfig.AeroGlassType.BLUR_BEHIND : AppConfig.AeroGlassType.NONE;
         // A tile's own UseAeroGlass setting overrides the config. If a tile forces true while
         // aeroType is NONE, EnableBlur still gets NONE.
         if (info.UseAeroGlass.HasValue ? info.UseAeroGlass.Value : (aeroType is not AppConfig.AeroGlassType.NONE))

@@ -52,6 +52,88 @@ namespace RalleTo.Resources {
         }
 
         /// <summary>
+        ///   Failed to create the tile: {1}
+        ///{0} のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string ALERT_EXCEPTION {
+            get {
+                return ResourceManager.GetString("ALERT_EXCEPTION", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   {0} can open only one tile at a time. のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string ALERT_NOTALLOWMULTIPLETILE {
+            get {
+                return ResourceManager.GetString("ALERT_NOTALLOWMULTIPLETILE", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Create tile のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string ALERT_TITLE_CREATE_TILE {
+            get {
+                return ResourceManager.GetString("ALERT_TITLE_CREATE_TILE", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   About のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string CTXMENU_ABOUT_CAPTION {
+            get {
+                return ResourceManager.GetString("CTXMENU_ABOUT_CAPTION", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Close のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string CTXMENU_CLOSE_CAPTION {
+            get {
+                return ResourceManager.GetString("CTXMENU_CLOSE_CAPTION", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Exit のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string CTXMENU_EXIT_CAPTION {
+            get {
+                return ResourceManager.GetString("CTXMENU_EXIT_CAPTION", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Run As... のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string CTXMENU_RUNAS_CAPTION {
+            get {
+                return ResourceManager.GetString("CTXMENU_RUNAS_CAPTION", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Save Session のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string CTXMENU_SAVE_SESSION_CAPTION {
+            get {
+                return ResourceManager.GetString("CTXMENU_SAVE_SESSION_CAPTION", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Settings... のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string CTXMENU_SETTINGS_CAPTION {
+            get {
+                return ResourceManager.GetString("CTXMENU_SETTINGS_CAPTION", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   The AppController is already initialized. のように型指定されたローカライズされた文字列を検索します。
         /// </summary>
         internal static string ERR_CONTROLLER_ALREADY_INITIALIZED {
@@ -66,6 +148,24 @@ namespace RalleTo.Resources {
         internal static string ERR_CONTROLLER_NOT_FOUND {
             get {
                 return ResourceManager.GetString("ERR_CONTROLLER_NOT_FOUND", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   RalleTo.Resources.tasktray.ico のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string RESOURCE_TASKTRAY_ICON {
+            get {
+                return ResourceManager.GetString("RESOURCE_TASKTRAY_ICON", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   RalleTo のように型指定されたローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string TASKTRAY_CAPTION {
+            get {
+                return ResourceManager.GetString("TASKTRAY_CAPTION", resourceCulture);
             }
         }
     }

@@ -79,7 +79,7 @@ namespace RalleTo.Utils
         /// ウィンドウにトランザレントな背景を追加します。
         /// </summary>
         /// <param name="wnd">タイルウィンドウ</param>
-        public static void EnableBlur(Window wnd, AeroGlassType aeroglassType)
+        public static void EnableBlur(this Window wnd, AeroGlassType aeroglassType)
         {
             var windowHelper = new WindowInteropHelper(wnd);
 

@@ -185,18 +185,18 @@ namespace RalleTo.VM
         /// </summary>
         public bool IsGlassNone
         {
-            // When the effect type is NoSet, the older UseAeroGlass flag decides: false reads as
+            // When the effect type is UNDEFINED, the older UseAeroGlass flag decides: false reads as
             // None and true as Blur. Acrylic is only ever read from the effect type.
-            get { return AppConfig.AeroGlassType.NoSet != _config.AeroglassEffectType ? AppConfig.AeroGlassType.None == _config.AeroglassEffectType : !_config.UseAeroGlass; }
+            get { return AppConfig.AeroGlassType.UNDEFINED != _config.AeroglassEffectType ? AppConfig.AeroGlassType.NONE == _config.AeroglassEffectType : !_config.UseAeroGlass; }
             set
             {
                 if (value)
                 {
                     // Each effect setter clears UseAeroGlass and sets a concrete type, so the
-                    // NoSet fallback no longer applies. Only true is acted on; the false that the
+                    // UNDEFINED fallback no longer applies. Only true is acted on; the false that the
                     // radio group sends to the deselected buttons is ignored.
                     _config.UseAeroGlass = false;
-                    _config.AeroglassEffectType = AppConfig.AeroGlassType.None;
+                    _config.AeroglassEffectType = AppConfig.AeroGlassType.NONE;
                     OnPropertyChanged("IsGlassNone");
                 }
             }
@@ -207,13 +207,13 @@ namespace RalleTo.VM
         /// </summary>
         public bool IsGlassBlur
         {
-            get { return AppConfig.AeroGlassType.NoSet != _config.AeroglassEffectType ? AppConfig.AeroGlassType.Blur == _config.AeroglassEffectType : _config.UseAeroGlass; }
+            get { return AppConfig.AeroGlassType.UNDEFINED != _config.AeroglassEffectType ? AppConfig.AeroGlassType.BLUR_BEHIND == _config.AeroglassEffectType : _config.UseAeroGlass; }
             set
             {
                 if (value)
                 {
                     _config.UseAeroGlass = false;
-                    _config.AeroglassEffectType = AppConfig.AeroGlassType.Blur;
+                    _config.AeroglassEffectType = AppConfig.AeroGlassType.BLUR_BEHIND;
                     OnPropertyChanged("IsGlassBlur");
                 }
             }
@@ -224,13 +224,13 @@ namespace RalleTo.VM
         /// </summary>
         public bool IsGlassAcrylic
         {
-            get { return AppConfig.AeroGlassType.Acrylic == _config.AeroglassEffectType; }
+            get { return AppConfig.AeroGlassType.ACRYLIC == _config.AeroglassEffectType; }
             set
             {
                 if (value)
                 {
                     _config.UseAeroGlass = false;
-                    _config.AeroglassEffectType = AppConfig.AeroGlassType.Acrylic;
+                    _config.AeroglassEffectType = AppConfig.AeroGlassType.ACRYLIC;
                     OnPropertyChanged("IsGlassAcrylic");
                 }
             }
