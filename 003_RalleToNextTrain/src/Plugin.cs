@@ -1,7 +1,6 @@
 using clUtils.gui;
 
 using RalleTo.Controllers;
-using RalleTo.Core;
 using RalleTo.NextTrain.NextTrain;
 using RalleTo.NextTrain.Utils;
 using RalleTo.NextTrain.VM;

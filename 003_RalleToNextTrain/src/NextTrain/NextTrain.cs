@@ -5,7 +5,6 @@ using System.Linq;
 using clUtils;
 using clUtils.log;
 
-using RalleTo.Core;
 
 using Timer = System.Timers.Timer;
 

@@ -29,8 +29,8 @@ namespace RalleTo.NextTrain.VM
 				get
 				{
 					// An empty slot holds DateTime.MinValue, so its time is hidden rather than
-					// shown as "00:00".
-					return !string.IsNullOrEmpty(DepartureName)
+					// shown as "00:00"; a train with no note mark has an empty name but is shown.
+					return DepartureTime != DateTime.MinValue
 						? DepartureTime.ToString("HH:mm")
 						: "";
 				}
