@@ -4,7 +4,7 @@ using clUtils.log;
 using RalleTo.Utils;
 using Xunit;
 
-namespace RalleTo.Tests
+namespace RalleToTests
 {
     public class FileUtilsTests
     {

@@ -8,7 +8,7 @@ using RalleTo.NextTrain.Utils;
 using RalleTo.NextTrain.VM;
 using Xunit;
 
-namespace RalleTo.Tests
+namespace RalleToTests
 {
     public class NextTrainTests
     {

@@ -11,7 +11,7 @@ using RalleTo.Rss.Utils;
 using RalleTo.Rss.VM;
 using Xunit;
 
-namespace RalleTo.Tests
+namespace RalleToTests
 {
     public class RssTests
     {

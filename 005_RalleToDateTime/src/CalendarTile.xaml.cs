@@ -74,7 +74,7 @@ namespace RalleTo.DateTime
 
             // 月の名称
             this.lblMonthName.Foreground = ForegroundColor;
-            this.lblMonthName.Content = $"{firstDay:MMMM}";
+            this.lblMonthName.Content = CalendarUtil.Format(firstDay, conf.MonthNameFormat, conf.MonthNameCulture, CalendarProvider.DEFAULT_MONTH_FORMAT);
 
 
             // 月初の空白部

@@ -171,6 +171,8 @@ namespace RalleTo.DateTime.VM
                 // An out-of-range index, such as -1, clears the selection instead of throwing.
                 this.CurrentHoliday = (0 <= value && value < Holidays.Count) ? Holidays[value] : null;
                 OnPropertyChanged(nameof(CurrentHolidayIndex));
+                // Remove is allowed only while an index is selected.
+                RemoveHolidayCommand?.RaiseCanExecuteChanged();
             }
         }
 
@@ -353,6 +355,8 @@ namespace RalleTo.DateTime.VM
         public CalendarSettingsWindowViewModel() : base()
         {
             _holidays = new ObservableCollection<HolidayInfo>();
+            // Nothing is selected until the list's selection sets the index.
+            _currentHolidayIndex = -1;
             InitCommands();
         }
     }

@@ -267,7 +267,10 @@ namespace RalleTo.DateTime.VM
                 UseTimer = UseTimer,
                 UseTimerCountdown = UseTimerCountdown,
                 UseTimerReminder = UseTimerReminder,
-                SoundFilePath = SoundFilePath
+                SoundFilePath = SoundFilePath,
+                DateFormat = DateFormat,
+                WeekdayFormat = WeekdayFormat,
+                FormatCulture = FormatCulture
             };
         }
 
