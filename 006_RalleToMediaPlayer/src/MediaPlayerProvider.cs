@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using RalleTo.Controllers;
-using RalleTo.Models;
 using RalleTo.MediaPlayer.VM;
 using RalleTo.MediaPlayer.MediaPlayer;
 using RalleTo.MediaPlayer.Utils;
@@ -83,6 +82,10 @@ namespace RalleTo.MediaPlayer {
                 // Playback position always starts at the first entry after a restore; it is not
                 // saved.
                 contentModel.CurrentMediaIndex = 0;
+                // The list was filled in place, so the commands that depend on its count are
+                // re-queried here.
+                contentModel.PlayCommand.RaiseCanExecuteChanged();
+                contentModel.RepeatCommand.RaiseCanExecuteChanged();
             }
 
             return CurrentTile;

@@ -6,7 +6,6 @@ using RalleTo.Controllers;
 using RalleTo.MediaPlayer.MediaPlayer;
 using RalleTo.MediaPlayer.VM;
 using RalleTo.MediaPlayer.Windows;
-using RalleTo.Models;
 
 namespace RalleTo.MediaPlayer {
     public partial class MediaPleyerTile : UserControl {
