@@ -54,53 +54,61 @@ namespace RalleTo.Mail.Mail
             client.ReceiveTimeout = DEFAULT_TIMEOUT_TIME;
             client.SendTimeout = DEFAULT_TIMEOUT_TIME;
 
-            // サーバーに接続する
-            client.Connect(Account.ServerName, Account.Port);
-
-            NetworkStreamBuffer streamBuffer = new NetworkStreamBuffer(RECEIVE_BUFFER_LENGTH) { Logger = this.Logger };
-
-            // TcpClientからNetworkStreamを取得する
-            using (NetworkStream stream = client.GetStream())
+            try
             {
+                // サーバーに接続する
+                client.Connect(Account.ServerName, Account.Port);
 
-                // サーバーから受信
-                if (ReceivePrompt(stream, ref streamBuffer, Logger) == false)
-                {
-                    // サーバから受け取った文字列が"* OK"で始まらない場合は接続失敗となる
-                    return MailCheckResult.CONNECTION_FAILED;
-                }
+                NetworkStreamBuffer streamBuffer = new NetworkStreamBuffer(RECEIVE_BUFFER_LENGTH) { Logger = this.Logger };
 
-                try
+                // TcpClientからNetworkStreamを取得する
+                using (NetworkStream stream = client.GetStream())
                 {
-                    // ユーザ認証
-                    if (AuthUser(this.Account.UserName, this.Account.Password, stream, ref streamBuffer, Logger) == false)
+
+                    // サーバーから受信
+                    if (ReceivePrompt(stream, ref streamBuffer, Logger) == false)
                     {
-                        return MailCheckResult.AUTH_FAILED;
+                        // サーバから受け取った文字列が"* OK"で始まらない場合は接続失敗となる
+                        return MailCheckResult.CONNECTION_FAILED;
                     }
 
-                    // INBOXを選択
-                    if (SelectMailbox("INBOX", stream, ref streamBuffer, Logger) == false)
+                    try
                     {
+                        // ユーザ認証
+                        if (AuthUser(this.Account.UserName, this.Account.Password, stream, ref streamBuffer, Logger) == false)
+                        {
+                            return MailCheckResult.AUTH_FAILED;
+                        }
+
+                        // INBOXを選択
+                        if (SelectMailbox("INBOX", stream, ref streamBuffer, Logger) == false)
+                        {
+                            Logout(stream, ref streamBuffer, Logger);
+                            return MailCheckResult.GET_MAIL_HEADER_FAILED;
+                        }
+
+                        List<MailInfo> fetchedMailBox = new List<MailInfo>();
+                        foreach (var mailID in SearchMail(stream, ref streamBuffer, Logger).Take(this.Account.MaxFetchCount))
+                        {
+                            var mailInfo = FetchHeader(int.Parse(mailID), stream, ref streamBuffer, Logger);
+                            fetchedMailBox.Add(mailInfo);
+                        }
+
                         Logout(stream, ref streamBuffer, Logger);
-                        return MailCheckResult.GET_MAIL_HEADER_FAILED;
-                    }
 
-                    List<MailInfo> fetchedMailBox = new List<MailInfo>();
-                    foreach (var mailID in SearchMail(stream, ref streamBuffer, Logger))
+                        this.FetchResult = fetchedMailBox;
+                        return MailCheckResult.SUCCEEDED;
+                    }
+                    catch (Exception)
                     {
-                        var mailInfo = FetchHeader(int.Parse(mailID), stream, ref streamBuffer, Logger);
-                        fetchedMailBox.Add(mailInfo);
+                        return MailCheckResult.CONNECTION_FAILED;
                     }
-
-                    Logout(stream, ref streamBuffer, Logger);
-
-                    this.FetchResult = fetchedMailBox;
-                    return MailCheckResult.SUCCEEDED;
                 }
-                catch (Exception)
-                {
-                    return MailCheckResult.CONNECTION_FAILED;
-                }
+            }
+            catch (Exception)
+            {
+                // サーバに接続できない場合も接続失敗となる
+                return MailCheckResult.CONNECTION_FAILED;
             }
         }
 

@@ -209,7 +209,7 @@ namespace RalleTo.Mail.VM
                 checker.Logger = AppControllerProvider.Instance.Logger;
                 checker.Account = this.MailInfo.Account;
                 checker.FetchResult = new List<MailInfo>();
-                if (checker.Fetch() == MailFetchResult.Success)
+                if (checker.Fetch() == MailCheckResult.SUCCEEDED)
                 {
                     this.MailInfo.MailBox = checker.FetchResult;
                     // Runs on the fetch thread and raises change notifications there; the Invoke
