@@ -96,8 +96,17 @@ namespace RalleToTests
 
         private static readonly string[] SUBJECTS = { "会議のお知らせ", "予定の確認 (2)" };
 
-        private static void AssertTileStepsThroughSubjects(MailInfo[] mails)
+        /// <summary>
+        /// The checker fetches the first two messages, and the tile steps through their subjects.
+        /// </summary>
+        private static void AssertFetchedAndShown(IMailChecker checker, params string[] mailIDs)
         {
+            Assert.Equal(MailCheckResult.SUCCEEDED, checker.Fetch());
+            var mails = checker.FetchResult.ToArray();
+            Assert.Equal(mailIDs, mails.Select(m => m.MailID));
+            Assert.Equal(new[] { "山田 太郎 <yamada@example.com>", "Hanako <hanako@example.com>" }, mails.Select(m => m.From));
+            Assert.Equal(SUBJECTS, mails.Select(m => m.Subject));
+
             var vm = new MailCheckerTileViewModel { MailInfo = new MailCheckInfo { AccountName = "Taro", MailBox = mails } };
             vm.CurrentMailIndex = 1;
 
@@ -112,29 +121,13 @@ namespace RalleToTests
         [Fact]
         public void Pop3CheckerFetchesTheFirstMessagesAndTheTileStepsThroughThem()
         {
-            var checker = new Pop3MailChecker { Account = Account(MailServerType.POP3, Pop3Server()) };
-
-            Assert.Equal(MailCheckResult.SUCCEEDED, checker.Fetch());
-
-            var mails = checker.FetchResult.ToArray();
-            Assert.Equal(new[] { "uid-1", "uid-2" }, mails.Select(m => m.MailID));
-            Assert.Equal(new[] { "山田 太郎 <yamada@example.com>", "Hanako <hanako@example.com>" }, mails.Select(m => m.From));
-            Assert.Equal(SUBJECTS, mails.Select(m => m.Subject));
-            AssertTileStepsThroughSubjects(mails);
+            AssertFetchedAndShown(new Pop3MailChecker { Account = Account(MailServerType.POP3, Pop3Server()) }, "uid-1", "uid-2");
         }
 
         [Fact]
         public void Imap4CheckerFetchesTheFirstMessagesAndTheTileStepsThroughThem()
         {
-            var checker = new Imap4MailChecker { Logger = new clUtils.log.NullLogger(), Account = Account(MailServerType.IMAP4, Imap4Server()) };
-
-            Assert.Equal(MailCheckResult.SUCCEEDED, checker.Fetch());
-
-            var mails = checker.FetchResult.ToArray();
-            Assert.Equal(new[] { "<m1@example.com>", "<m2@example.com>" }, mails.Select(m => m.MailID));
-            Assert.Equal(new[] { "山田 太郎 <yamada@example.com>", "Hanako <hanako@example.com>" }, mails.Select(m => m.From));
-            Assert.Equal(SUBJECTS, mails.Select(m => m.Subject));
-            AssertTileStepsThroughSubjects(mails);
+            AssertFetchedAndShown(new Imap4MailChecker { Logger = new clUtils.log.NullLogger(), Account = Account(MailServerType.IMAP4, Imap4Server()) }, "<m1@example.com>", "<m2@example.com>");
         }
 
         [Fact]
