@@ -37,6 +37,8 @@ namespace RalleToTests
             Assert.Equal("BDACE", Move(new[] { "B", "D" }, 0));
             Assert.Equal("ACEBD", Move(new[] { "B", "D" }, -1));
             Assert.Equal("BCDEA", Move(new[] { "A" }, 9));
+            Assert.Equal("ABCDE", Move(new[] { "B" }, 1));
+            Assert.Equal("ABCDE", Move(new[] { "B", "C" }, 2));
         }
     }
 }

@@ -33,15 +33,15 @@ namespace RalleTo.MediaPlayer {
         private ILogger Logger { get; set; }
 
         /// <summary>
-        /// Set when a tile is created and cleared by NotifyCloseTile when the tile unloads; while
-        /// it is true, CreateTile throws.
+        /// Set when a tile is created and cleared by NotifyCloseTile for that same tile, when the
+        /// host shuts it down or it unloads; while it is set, CreateTile throws.
         /// </summary>
-        private bool ExistsTile { get; set; }
+        private MediaPleyerTile OpenTile { get; set; }
 
         public TileInfo CreateTile(IAppController controller, string parameter) {
-            // A second tile is refused until the first one has unloaded and called
-            // NotifyCloseTile.
-            if(ExistsTile) {
+            // A second tile is refused until the first one has been shut down or unloaded and
+            // called NotifyCloseTile.
+            if(OpenTile != null) {
                 throw new NotAllowMultipleTileException();
             }
 
@@ -52,7 +52,7 @@ namespace RalleTo.MediaPlayer {
             WindowControlUtils.ApplyTileControlStylle( new FrameworkElement[] { result.lblTitle, result.lblArtist, result.btnSettings, result.btnEditPlaylist, result.btnPrevious, result.btnForward, result.btnRepeat, result.btnPlay }, new SolidColorBrush(controller.Config.ForeGroundColor), new SolidColorBrush(Colors.Gray));
             // Set only after styling succeeds, so an exception while building the tile leaves the
             // provider free to create another.
-            ExistsTile = true;
+            OpenTile = result;
             return new TileInfo() { UseAeroGlass = null, BackGroundColor = null, WindowTitle = this.Name, TileContent = result, TileHeight = 150, TileWidth = 310 };
         }
 
@@ -74,7 +74,13 @@ namespace RalleTo.MediaPlayer {
                 var viewModel = new PlayListWindowViewModel() { Logger = Logger, EditPlayList = new PlayList() };
                 var contentModel = CurrentTile.TileContent.DataContext as MediaPlayerTileViewModel;
 
-                viewModel.AddPlayList(LoadPlaylistFile(playlistFile));
+                try {
+                    viewModel.AddPlayList(LoadPlaylistFile(playlistFile));
+                } catch {
+                    // The tile never gets a window, so its slot is freed before the failure goes on.
+                    NotifyCloseTile(CurrentTile.TileContent as MediaPleyerTile);
+                    throw;
+                }
                 foreach(var mediaFile in viewModel.EditPlayList.PlayMediaList) {
                     contentModel.CurrentPlayList.PlayMediaList.Add(mediaFile);
                 }
@@ -125,6 +131,7 @@ namespace RalleTo.MediaPlayer {
         }
 
         public void ShutdownTile(IAppController controller, Guid windowID, UserControl tile) {
+            NotifyCloseTile(tile as MediaPleyerTile);
         }
 
         private string[] LoadPlaylistFile(FileInfo playlistFile) {
@@ -162,10 +169,13 @@ namespace RalleTo.MediaPlayer {
         }
 
         /// <summary>
-        /// Called from the tile's Unloaded handler so a new tile can be created afterwards.
+        /// Called from ShutdownTile and the tile's Unloaded handler so a new tile can be created
+        /// afterwards. A late call for an older tile leaves the current tile's slot taken.
         /// </summary>
-        public void NotifyCloseTile() {
-            ExistsTile = false;
+        public void NotifyCloseTile(MediaPleyerTile tile) {
+            if(OpenTile == tile) {
+                OpenTile = null;
+            }
         }
     }
 }

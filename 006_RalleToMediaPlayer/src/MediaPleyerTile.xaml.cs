@@ -42,7 +42,7 @@ namespace RalleTo.MediaPlayer {
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e) {
             // Frees the provider's single-tile slot.
-            ParentProvider.NotifyCloseTile();
+            ParentProvider.NotifyCloseTile(this);
         }
     }
 }

@@ -51,8 +51,8 @@ namespace RalleTo.MediaPlayer.Utils
             FileInfo fi = new FileInfo(filePath);
             if (fi.Exists)
             {
-                // The extension match is case-sensitive: "SONG.MP3" falls through to OTHER.
-                switch (fi.Extension)
+                // Windows names are case-insensitive, so "SONG.MP3" is MP3 too.
+                switch (fi.Extension.ToLowerInvariant())
                 {
                     case ".mp3":
                         return MediaFileTypeEnum.MP3;
@@ -144,7 +144,7 @@ namespace RalleTo.MediaPlayer.Utils
                 File = src,
             };
 
-            using (var fs = new FileStream(src.FullName, FileMode.Open))
+            using (var fs = new FileStream(src.FullName, FileMode.Open, FileAccess.Read))
             {
                 int pos = 0;
                 // id3 (max 10 bytes)
@@ -356,7 +356,7 @@ namespace RalleTo.MediaPlayer.Utils
             }
             // The MIME text is decoded but not used; the image decoder detects the format from the
             // bytes.
-            string? mimeType = new UTF8Encoding(false).GetString(artwork, (int)mimePos + 1, (int)(mimeEnd - mimePos) - 1);
+            string? mimeType = new UTF8Encoding(false).GetString(artwork, (int)mimePos, (int)(mimeEnd - mimePos));
             pos = (int)mimeEnd + 1;
             if (pos >= size)
             {
@@ -389,7 +389,7 @@ namespace RalleTo.MediaPlayer.Utils
                 {
                     return null;
                 }
-                string text = new UTF8Encoding(false).GetString(artwork, (int)pos + 1, (int)(textEnd - pos) - 1);
+                string text = new UTF8Encoding(false).GetString(artwork, (int)pos, (int)(textEnd - pos));
                 pos = (int)textEnd + 1;
             }
             // If pos equals size, the image array is empty and decoding fails, so the result is
@@ -469,7 +469,7 @@ namespace RalleTo.MediaPlayer.Utils
             };
 
 
-            using (var fs = new FileStream(src.FullName, FileMode.Open))
+            using (var fs = new FileStream(src.FullName, FileMode.Open, FileAccess.Read))
             {
                 int pos = 0;
 

@@ -131,27 +131,20 @@ namespace RalleTo.MediaPlayer.VM
             Logger.PrintPop();
         }
         /// <summary>
-        /// Counts the non-moved items up to position to find where the target lands once the moved
-        /// items are removed. Example: in A B C D, moving B to position 3 counts A, C and D to get
-        /// 2, so B is inserted before D in A C D.
+        /// Counts the non-moved items before position to find where the target lands once the moved
+        /// items are removed. Example: in A B C D, moving B to position 3 counts A and C to get
+        /// 2, so B is inserted before D in A C D. Dropping onto a moved item leaves the order as it was.
         /// </summary>
         private int GetInsertPositionItem(ObservableCollection<MediaFile> playlist, IEnumerable<MediaFile> moveItemList,  int position)
         {
-            int result = -1;
+            int result = 0;
 
-            for (int i = 0; i < playlist.Count; i++)
+            for (int i = 0; i < position; i++)
             {
                 var item = playlist[i];
                 if (!moveItemList.Any(x => (x.File.FullName == item.File.FullName)))
                 {
                     result++;
-                }
-
-                // Requiring 0 <= result means the answer is taken only after at least one
-                // non-moved item has been counted.
-                if (position <= i && 0 <= result)
-                {
-                    return result;
                 }
             }
             return result;

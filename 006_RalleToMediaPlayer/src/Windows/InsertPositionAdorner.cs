@@ -48,6 +48,7 @@ namespace RalleTo.MediaPlayer.Windows {
             _layer = AdornerLayer.GetAdornerLayer(parent);
 
             _adornerView = new InsertPositionAdornerView( );
+            AddVisualChild(_adornerView);
 
             if( _layer != null ) {
                 _layer.Add(this);

@@ -34,26 +34,20 @@ namespace RalleTo.MediaPlayer.Windows {
         }
 
         private void playMediaList_DragEnter(object sender, DragEventArgs e) {
-            // Handles drags raised on the list itself. Other sources show the line only for
-            // accepted files over a media item.
-            if(sender == e.Source) {
-                var listViewItem = GetListViewItem( playMediaList , e.GetPosition( playMediaList ) );
+            // Moves within the list show the line over the item under the pointer. Other sources
+            // show it only for accepted files over a media item. Anywhere else no line is shown.
+            var listViewItem = GetListViewItem( playMediaList , e.GetPosition( playMediaList ) );
 
-                if( listViewItem != null ) {
-                    ShowAdorner( listViewItem );
-                }
-            } else if(IsDropTargetItem( e )) {
-                var listViewItem = GetListViewItem( playMediaList, e.GetPosition( playMediaList ) );
-
-                if(listViewItem != null) {
-                    if(listViewItem.DataContext is MediaFile) {
-                        ShowAdorner( listViewItem );
-                    }
-                }
+            if(listViewItem != null && (e.Data.GetDataPresent( typeof( ListViewItem ) ) || IsDropTargetItem( e ) && listViewItem.DataContext is MediaFile)) {
+                ShowAdorner( listViewItem );
+            } else {
+                HideAdorner();
             }
         }
 
         private void playMediaList_DragOver(object sender, DragEventArgs e) {
+            // The line follows the pointer from item to item.
+            playMediaList_DragEnter( sender, e );
             if( e.Data.GetDataPresent( DataFormats.FileDrop ) ) {
                 // An external file drop is allowed only when every file is a recognised media
                 // type.
@@ -138,8 +132,11 @@ namespace RalleTo.MediaPlayer.Windows {
         }
 
         private void ShowAdorner(ListViewItem dropPositionItem) {
-            // Any previous adorner is replaced without Detach; HideAdorner removes only the latest
-            // one.
+            // The line on the item before is detached first, so only one line is shown.
+            if(_insertAdorner != null && _insertAdorner.AdornedElement == dropPositionItem) {
+                return;
+            }
+            HideAdorner();
             _insertAdorner = new InsertPositionAdorner( dropPositionItem );
         }
 
