@@ -86,6 +86,44 @@ namespace RalleToTests
         }
 
         [Fact]
+        public void Rss10FeedReadsTitleLinkDateAndDescription()
+        {
+            var rdf = "<?xml version=\"1.0\" encoding=\"utf-8\"?><rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\" xmlns=\"http://purl.org/rss/1.0/\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\">"
+                + "<channel rdf:about=\"http://127.0.0.1/\"><title>RDF News</title><link>http://127.0.0.1/</link><description>d</description></channel>"
+                + "<item rdf:about=\"http://127.0.0.1/r.html\"><title>Item</title><link>http://127.0.0.1/r.html</link><description>Desc</description><dc:date>2026-12-14T09:00:00+09:00</dc:date></item></rdf:RDF>";
+
+            var feed = FeedReaderUtils.GetFeed(ServeOnce("application/rdf+xml", rdf), new NullLogger());
+
+            Assert.Equal("RDF News", feed.NewsTitle);
+            var item = Assert.Single(feed.Articles);
+            Assert.Equal(("Item", "http://127.0.0.1/r.html", "Desc"), (item.Title, item.LinkUrl, item.Description));
+            Assert.Equal(new DateTimeOffset(2026, 12, 14, 0, 0, 0, TimeSpan.Zero).LocalDateTime, item.PublishDate);
+        }
+
+        [Fact]
+        public void UnreadableDateKeepsTheFeedAndItsOtherItems()
+        {
+            var rss = Rss(1, 2).Replace(new DateTimeOffset(2026, 12, 1, 9, 0, 0, TimeSpan.Zero).ToString("R"), "someday");
+
+            var feed = FeedReaderUtils.GetFeed(ServeOnce("application/rss+xml", rss), new NullLogger());
+
+            Assert.Equal(new[] { "News 1", "News 2" }, feed.Articles.Select(a => a.Title));
+            Assert.Equal(new DateTimeOffset(2026, 12, 2, 9, 0, 0, TimeSpan.Zero).LocalDateTime, feed.Articles[1].PublishDate);
+        }
+
+        [Fact]
+        public void AtomEntryTakesTheAlternateLinkWhereverItStands()
+        {
+            var atom = "<?xml version=\"1.0\" encoding=\"utf-8\"?><feed xmlns=\"http://www.w3.org/2005/Atom\"><title>T</title><id>urn:feed</id><updated>2026-12-02T09:00:00Z</updated>"
+                + "<entry><title>E</title><id>urn:e</id><link rel=\"replies\" href=\"http://127.0.0.1/e/comments\"/><link rel=\"edit\" href=\"http://127.0.0.1/e/edit\"/>"
+                + "<link rel=\"alternate\" href=\"http://127.0.0.1/e.html\"/><updated>2026-12-02T09:00:00Z</updated></entry></feed>";
+
+            var feed = FeedReaderUtils.GetFeed(ServeOnce("application/atom+xml", atom), new NullLogger());
+
+            Assert.Equal("http://127.0.0.1/e.html", Assert.Single(feed.Articles).LinkUrl);
+        }
+
+        [Fact]
         public void SecondFetchMergesWithoutRepeatsNewestFirstCutToCount()
         {
             var first = FeedReaderUtils.GetFeed(ServeOnce("application/rss+xml", Rss(1, 2, 3)), new NullLogger()).Articles;

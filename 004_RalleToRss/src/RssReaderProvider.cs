@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using clUtils.log;
 using System.IO;
+using System.Text;
 
 namespace RalleTo.Rss
 {
@@ -55,6 +56,8 @@ namespace RalleTo.Rss
 		public bool InitProvider(IAppController controller)
 		{
 			Logger = controller.Logger;
+			// Shift_JIS、EUC-JPのフィードを読むためにコードページのエンコーディングを登録する
+			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 			return (true);
 		}
 

@@ -73,15 +73,15 @@ namespace RalleTo.Rss
 			// コードビハインド側で毎秒更新でフックして動作させている
 			var vm = this.TypedDataContext;
 			// Both countdowns start at zero, so they go negative and do not fire until
-			// ReloadFeed's callback sets them; a failed first fetch leaves the tile without
-			// further timed reloads.
+			// ReloadFeed sets them; the reload countdown is set on every fetch, so a failed
+			// fetch is tried again after the normal interval.
 			if (vm.Config != null && 0 < vm.Config.FeedInterval)
 			{
 				_remainTimeReload--;
 				if (0 == _remainTimeReload)
 				{
 					// FeedInterval is in minutes while the counter is in seconds; 60 minutes
-					// resets it to 3600 ticks after each successful load.
+					// resets it to 3600 ticks at each load, whether it succeeds or fails.
 					ReloadFeed();
 				}
 			}
@@ -134,6 +134,8 @@ namespace RalleTo.Rss
 		{
 			var tile = this;
 			var dc = this.TypedDataContext;
+			// 成否にかかわらず、通常の間隔の後に再取得する
+			_remainTimeReload = dc.Config.FeedInterval * 60;
 
 			var worker = new Thread(
 				new ThreadStart(
@@ -141,8 +143,8 @@ namespace RalleTo.Rss
 				{
 					try
 					{
-						// Runs on a background thread; any failure, including a null config, is
-						// swallowed and leaves the old articles shown.
+						// Runs on a background thread; any failure is swallowed and leaves the old
+						// articles shown.
 						var data = FeedReaderUtils.GetFeed(dc.Config.URL, AppControllerProvider.Instance.Logger);
 
 						// 新規分の項目をマージして表示件数を絞る
@@ -157,9 +159,8 @@ namespace RalleTo.Rss
 								delegate
 								{
 									// Assigned on the UI thread so bindings see the new data, and
-									// the countdowns restart only after a successful fetch.
+									// the article countdown restarts only after a successful fetch.
 									tile.DataContext = dc;
-									tile._remainTimeReload = dc.Config.FeedInterval * 60;
 									tile._remainTimeViewChange = dc.Config.FeedRefreshCount;
 								}
 							)

@@ -1,10 +1,10 @@
 using clUtils.log;
+using CodeHollow.FeedReader;
+using CodeHollow.FeedReader.Feeds;
 using RalleTo.Rss.Rss;
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.ServiceModel.Syndication;
-using System.Xml;
 
 namespace RalleTo.Rss.Utils
 {
@@ -16,35 +16,34 @@ namespace RalleTo.Rss.Utils
 		private static readonly HttpClient client = new HttpClient();
 
 		/// <summary>
-		/// URLのフィード(RSS 2.0、Atom)を取得して読み込みます。取得や解析に失敗した場合は例外になります。
+		/// URLのフィード(RSS 0.9x/1.0/2.0、Atom)を取得して読み込みます。取得や解析に失敗した場合は例外になります。
+		/// 日時のない記事や読めない日時の記事は DateTime.MinValue になります。
 		/// </summary>
 		public static NewsFeed GetFeed(string url, ILogger logger)
 		{
 			logger.PrintPush(LogLevel.DEBUG, $"get feed {url}");
 			try
 			{
-				using (var stream = client.GetStreamAsync(url).GetAwaiter().GetResult())
-				using (var reader = XmlReader.Create(stream))
+				// 文字コードはXML宣言から判断される
+				var feed = FeedReader.ReadFromByteArray(client.GetByteArrayAsync(url).GetAwaiter().GetResult());
+				return new NewsFeed
 				{
-					var feed = SyndicationFeed.Load(reader);
-					return new NewsFeed
+					NewsTitle = feed.Title,
+					Articles = feed.Items.Select(item =>
 					{
-						NewsTitle = feed.Title?.Text,
-						Articles = feed.Items.Select(item =>
+						// Atomは rel="alternate" のリンク、RSSは link 要素
+						var link = item.Link ?? "";
+						return new NewsArticle
 						{
-							var link = item.Links.FirstOrDefault()?.Uri?.ToString() ?? "";
-							return new NewsArticle
-							{
-								Title = item.Title?.Text ?? "",
-								LinkUrl = link,
-								// An Atom entry need not have a published date; its updated date stands in.
-								PublishDate = (item.PublishDate != DateTimeOffset.MinValue ? item.PublishDate : item.LastUpdatedTime).LocalDateTime,
-								ParmaLink = item.Id ?? link,
-								Description = item.Summary?.Text ?? (item.Content as TextSyndicationContent)?.Text ?? "",
-							};
-						}).ToArray(),
-					};
-				}
+							Title = item.Title ?? "",
+							LinkUrl = link,
+							// An Atom entry need not have a published date; its updated date stands in.
+							PublishDate = (item.PublishingDate ?? (item.SpecificItem as AtomFeedItem)?.UpdatedDate)?.ToLocalTime() ?? DateTime.MinValue,
+							ParmaLink = string.IsNullOrEmpty(item.Id) ? link : item.Id,
+							Description = item.Description ?? item.Content ?? "",
+						};
+					}).ToArray(),
+				};
 			}
 			finally
 			{

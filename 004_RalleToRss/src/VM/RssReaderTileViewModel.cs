@@ -193,6 +193,7 @@ namespace RalleTo.Rss.VM
 			{
 				Config = new FeedConfig
 				{ FeedCount = Config.FeedCount, FeedInterval = Config.FeedInterval, FeedRefreshCount = Config.FeedRefreshCount, Title = Config.Title, URL = Config.URL },
+				FeedTitle = FeedTitle,
 				Articles = Articles,
 				CurrentArticleIndex = CurrentArticleIndex
 			};
