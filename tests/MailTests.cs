@@ -15,6 +15,7 @@ namespace RalleToTests
     {
         private const string USER = "taro";
         private const string PASSWORD = "secret";
+        private const string BROKEN_SUBJECT = "=?X-UNKNOWN?B?VGhpcmQ=?= Third";
 
         private static readonly string[][] MAILBOX = new[]
         {
@@ -22,7 +23,7 @@ namespace RalleToTests
                     "Subject: =?UTF-8?B?" + Convert.ToBase64String(Encoding.UTF8.GetBytes("会議の")) + "?= =?UTF-8?B?" + Convert.ToBase64String(Encoding.UTF8.GetBytes("お知らせ")) + "?=",
                     "X-Note: see you." },
             new[] { "Message-ID: <m2@example.com>", "From: Hanako <hanako@example.com>", "Subject: =?ISO-2022-JP?Q?" + QEncode(Jis("予定の確認")) + "?= (2)" },
-            new[] { "Message-ID: <m3@example.com>", "From: news@example.com", "Subject: Third" },
+            new[] { "Message-ID: <m3@example.com>", "From: news@example.com", "Subject: " + BROKEN_SUBJECT },
         };
 
         private static byte[] Jis(string text)
@@ -128,6 +129,16 @@ namespace RalleToTests
         public void Imap4CheckerFetchesTheFirstMessagesAndTheTileStepsThroughThem()
         {
             AssertFetchedAndShown(new Imap4MailChecker { Logger = new clUtils.log.NullLogger(), Account = Account(MailServerType.IMAP4, Imap4Server()) }, "<m1@example.com>", "<m2@example.com>");
+        }
+
+        [Fact]
+        public void UndecodableSubjectStandsAsItIsAndTheOthersStillDecode()
+        {
+            var checker = new Pop3MailChecker { Account = Account(MailServerType.POP3, Pop3Server()) };
+            checker.Account.MaxFetchCount = 3;
+
+            Assert.Equal(MailCheckResult.SUCCEEDED, checker.Fetch());
+            Assert.Equal(SUBJECTS.Append(BROKEN_SUBJECT), checker.FetchResult.Select(m => m.Subject));
         }
 
         [Fact]

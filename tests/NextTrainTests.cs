@@ -26,14 +26,21 @@ $東京:30 b=
 8: 10
 ";
 
-        [Fact]
-        public void ShiftJisTimetableFileShowsNextDeparturesOfTheDay()
+        /// <summary>
+        /// Writes the text as a Shift_JIS file and reads it back as the tile does.
+        /// </summary>
+        private static string ThroughShiftJisFile(string timetable)
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "line.tbl");
-            File.WriteAllBytes(path, Encoding.GetEncoding("shift_jis").GetBytes(TIMETABLE));
+            File.WriteAllBytes(path, Encoding.GetEncoding("shift_jis").GetBytes(timetable));
+            return NextTrainUtils.LoadTblFile(path, NextTrainUtils.DetectFileEncoding(path));
+        }
 
-            var text = NextTrainUtils.LoadTblFile(path, NextTrainUtils.DetectFileEncoding(path));
+        [Fact]
+        public void ShiftJisTimetableFileShowsNextDeparturesOfTheDay()
+        {
+            var text = ThroughShiftJisFile(TIMETABLE);
             var vm = new NextTrainTileViewModel { Parser = new NextTrainParser { Logger = new NullLogger() }, TblDataString = text };
             vm.UpdateCurrentTimeTable(new DateTime(2026, 12, 14, 6, 10, 0), true);   // a Monday
 
@@ -48,6 +55,12 @@ $東京:30 b=
         }
 
         private static TblData Parse(string text) => new NextTrainParser { Logger = new NullLogger() }.Parse(text);
+
+        [Fact]
+        public void ShortShiftJisTimetableFileKeepsItsTitle()
+        {
+            Assert.Equal("本町", Parse(ThroughShiftJisFile("#本町\n6: 05\n")).GetTimeTable(Weekday.MON).Title);
+        }
 
         [Fact]
         public void WeekdayBlocksFallBackToTheAllTable()

@@ -34,8 +34,28 @@ namespace clUtils.util
                 case "utf-8":
                     return new UTF8Encoding(false);
                 default:
-                    return fallback;
+                    return DetectByDecoding(bytes) ?? fallback;
             }
+        }
+
+        /// <summary>
+        /// 検出器が日本語を答えない短いテキスト用: ESCシーケンスがあれば ISO-2022-JP、なければ UTF-8, Shift_JIS, EUC-JP の順に
+        /// 不正なバイトなしで復号できた最初のもの。ASCIIだけの場合や、どれも復号できない場合は null を返します。
+        /// </summary>
+        private static Encoding DetectByDecoding(byte[] bytes)
+        {
+            if (Array.IndexOf(bytes, (byte)0x1B) >= 0) { return Encoding.GetEncoding("iso-2022-jp"); }
+            if (Array.TrueForAll(bytes, b => b < 0x80)) { return null; }
+            foreach (var name in new[] { "utf-8", "shift_jis", "euc-jp" })
+            {
+                try
+                {
+                    Encoding.GetEncoding(name, EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback).GetString(bytes);
+                    return name == "utf-8" ? new UTF8Encoding(false) : Encoding.GetEncoding(name);
+                }
+                catch (DecoderFallbackException) { }
+            }
+            return null;
         }
 
         /// <summary>
@@ -76,7 +96,12 @@ namespace clUtils.util
             var word = $@"=\?([^?]+)\?{kind}\?([^?]*)\?=";
             // White space between two adjacent encoded words is not part of the text.
             src = Regex.Replace(src, $@"(?<={word})\s+(?={word})", "", RegexOptions.IgnoreCase);
-            return Regex.Replace(src, word, m => Encoding.GetEncoding(m.Groups[1].Value).GetString(decode(m.Groups[2].Value)), RegexOptions.IgnoreCase);
+            return Regex.Replace(src, word, m =>
+            {
+                // RFC 2047 6.3: a word that cannot be decoded (unknown or unsupported charset, bad base64 or hex) is shown as it stands.
+                try { return Encoding.GetEncoding(m.Groups[1].Value).GetString(decode(m.Groups[2].Value)); }
+                catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is NotSupportedException) { return m.Value; }
+            }, RegexOptions.IgnoreCase);
         }
     }
 }
