@@ -29,6 +29,8 @@ namespace RalleTo.NextTrain
 			};
 			timer.Tick += Timer_Tick;
 			timer.Start();
+			// A closed tile stops ticking.
+			Unloaded += (sender, e) => timer.Stop();
 		}
 
 		private void Timer_Tick(object sender, EventArgs e)

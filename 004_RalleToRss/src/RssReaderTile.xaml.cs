@@ -48,6 +48,8 @@ namespace RalleTo.Rss
 			timer = new DispatcherTimer() { Interval = new TimeSpan(0, 0, 0, 0, 1000) };
 			timer.Tick += Timer_Tick;
 			timer.Start();
+			// 閉じたタイルは更新を止める
+			Unloaded += (sender, e) => timer.Stop();
 		}
 
 		/// <summary>

@@ -36,6 +36,8 @@ namespace RalleTo.DateTime
             timer.Tick += Timer_Tick;
 
             timer.Start();
+            // A closed tile stops ticking.
+            Unloaded += (sender, e) => timer.Stop();
 
             // MinValue makes sure the first comparison with today never matches.
             this.currentDay = System.DateTime.MinValue;

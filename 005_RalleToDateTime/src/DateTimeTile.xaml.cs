@@ -25,6 +25,8 @@ namespace RalleTo.DateTime
         public DateTimeTile()
         {
             InitializeComponent();
+            // A closed tile stops its clock, countdown and reminder; the timer is made in Loaded.
+            Unloaded += (sender, e) => timer.Stop();
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)

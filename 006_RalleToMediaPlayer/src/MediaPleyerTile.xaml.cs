@@ -41,8 +41,12 @@ namespace RalleTo.MediaPlayer {
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e) {
-            // Frees the provider's single-tile slot.
+            // Frees the provider's single-tile slot, and a closed tile stops playing.
             ParentProvider.NotifyCloseTile(this);
+            var viewModel = this.DataContext as MediaPlayerTileViewModel;
+            if(viewModel.IsPlaying) {
+                viewModel.PlayCommand.Execute(null);
+            }
         }
     }
 }

@@ -55,6 +55,8 @@ namespace RalleTo.Mail
             timer.Interval = new TimeSpan(0, 0, 0, 0, 1000);
             timer.Tick += new EventHandler(Timer_Tick);
             timer.Start();
+            // A closed tile stops fetching.
+            Unloaded += (sender, e) => timer.Stop();
         }
 
         private void btnSettings_Click(object sender, RoutedEventArgs e)
