@@ -88,6 +88,18 @@ namespace RalleToTests
         }
 
         [Fact]
+        public void CancelledHolidayEditsLeaveTheConfigAsItWas()
+        {
+            var conf = LoadDefaultHolidays();
+            var vm = new CalendarSettingsWindowViewModel(conf) { CurrentHolidayIndex = 0 };
+            vm.CurrentHoliday.Day = 15;
+            vm.CurrentHoliday.Name = "取消";
+
+            Assert.Equal(("New Year's Day", 1), (conf.Holidays[0].Name, conf.Holidays[0].Day));
+            Assert.Equal(("取消", 15), (vm.Config.Holidays[0].Name, vm.Config.Holidays[0].Day));
+        }
+
+        [Fact]
         public void TimerTextRulesAndCloneKeepsFormats()
         {
             var vm = new DateTimeTileViewModel { DateFormat = "yyyy/MM/dd", WeekdayFormat = "ddd", FormatCulture = "ja-JP" };

@@ -106,7 +106,8 @@ namespace RalleTo.Rss
 			var myVM = this.TypedDataContext;
 			var fcwVM = new FeedConfigWindowViewModel()
 			{
-				Config = (myVM.Config != null) ? myVM.Config : new FeedConfig()
+				// 設定のコピーを編集するので、キャンセル時はタイルの設定が変わらない
+				Config = (myVM.Config != null) ? myVM.Clone().Config : new FeedConfig()
 			};
 
 			var feedSetDlg = new FeedConfigWindow
@@ -119,8 +120,7 @@ namespace RalleTo.Rss
 			{
 				// OKボタンを押したら
 				var vm = feedSetDlg.DataContext as FeedConfigWindowViewModel;
-				// The dialog edited the same FeedConfig instance when one existed, so changes
-				// apply even on Cancel; OK only forces the reload.
+				// Only OK hands the edited copy to the tile and forces the reload.
 				myVM.Config = vm.Config;
 
 				// 強制的にフィードの再読込

@@ -274,8 +274,7 @@ namespace RalleTo.DateTime.VM
         /// </summary>
         public CalendarConfig Config
         {
-            // Produces a new list snapshot, but the HolidayInfo items are the same references that
-            // were edited in the window.
+            // Produces a new list snapshot of the HolidayInfo copies that were edited in the window.
             get => new CalendarConfig()
             {
                 MonthNameFormat = _monthNameFormat,
@@ -344,9 +343,12 @@ namespace RalleTo.DateTime.VM
             _monthNameCulture = conf.MonthNameCulture;
             _todayFormat = conf.DateFormat;
             _todayCulture = conf.TodayCulture;
-            // The same HolidayInfo instances are added, so edits made here also change the objects
-            // held by conf.
-            foreach (var holiday in conf.Holidays) { _holidays.Add(holiday); }
+            // Copies are added, so edits made here leave the objects held by conf as they were.
+            foreach (var holiday in conf.Holidays)
+            {
+                _holidays.Add(new HolidayInfo
+                { Month = holiday.Month, Week = holiday.Week, Weekday = holiday.Weekday, Day = holiday.Day, Transfer = holiday.Transfer, Name = holiday.Name });
+            }
         }
 
         /// <summary>
