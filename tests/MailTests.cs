@@ -142,6 +142,23 @@ namespace RalleToTests
         }
 
         [Fact]
+        public async Task SslAccountsOpenWithATlsHandshakeBeforeAnyCommand()
+        {
+            foreach (var checker in new IMailChecker[] { new Pop3MailChecker(), new Imap4MailChecker() })
+            {
+                // A plain server: its greeting is no TLS answer, and it records what the checker sends first.
+                var firstLine = new TaskCompletionSource<string>();
+                var port = Serve("+OK ready", line => { firstLine.TrySetResult(line); return null; });
+                checker.Logger = new clUtils.log.NullLogger();
+                checker.Account = Account(MailServerType.POP3, port);
+                checker.Account.UseSsl = true;
+
+                Assert.Equal(MailCheckResult.CONNECTION_FAILED, checker.Fetch());
+                Assert.StartsWith("\u0016\u0003", await firstLine.Task.WaitAsync(TimeSpan.FromSeconds(10)));   // a TLS handshake record, not USER or LOGIN
+            }
+        }
+
+        [Fact]
         public void WrongPasswordAndNoServerAreReportedForEachProtocol()
         {
             var logger = new clUtils.log.NullLogger();

@@ -169,8 +169,15 @@ namespace RalleTo.Mail
                     {
                         this.Logger.PrintPush(clUtils.log.LogLevel.INFO, "[MailChecker] remove directory removed tile id [" + confDir.FullName + "]");
                         // Deletes the folder and all its files for a tile that was not saved this
-                        // session.
-                        confDir.Delete(true);
+                        // session; a failed delete is logged and the log scope is still closed.
+                        try
+                        {
+                            confDir.Delete(true);
+                        }
+                        catch (Exception ex)
+                        {
+                            this.Logger.Print(clUtils.log.LogLevel.E, ex.Message);
+                        }
                         this.Logger.PrintPop();
                     }
                 }
@@ -179,6 +186,9 @@ namespace RalleTo.Mail
                 }
             }
 
+            // The next save starts with an empty set, so a tile closed after this save loses its
+            // folder then.
+            this.SavedTileIDList.Clear();
             this.Logger.PrintPop();
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using clUtils.log;
@@ -49,8 +50,8 @@ namespace RalleTo.Mail.Mail
 
         public MailCheckResult Fetch()
         {
-            // TcpClientオブジェクトを作成
-            TcpClient client = new TcpClient();
+            // TcpClientオブジェクトを作成（終了時に接続を閉じる）
+            using TcpClient client = new TcpClient();
             client.ReceiveTimeout = DEFAULT_TIMEOUT_TIME;
             client.SendTimeout = DEFAULT_TIMEOUT_TIME;
 
@@ -61,15 +62,15 @@ namespace RalleTo.Mail.Mail
 
                 NetworkStreamBuffer streamBuffer = new NetworkStreamBuffer(RECEIVE_BUFFER_LENGTH) { Logger = this.Logger };
 
-                // TcpClientからNetworkStreamを取得する
-                using (NetworkStream stream = client.GetStream())
+                // TcpClientからストリームを取得する（SSL/TLSの設定ならサーバ証明書を検証して暗号化する）
+                using (Stream stream = this.Account.GetStream(client))
                 {
 
                     // サーバーから受信
                     if (ReceivePrompt(stream, ref streamBuffer, Logger) == false)
                     {
                         // サーバから受け取った文字列が"* OK"で始まらない場合は接続失敗となる
-                        return MailCheckResult.CONNECTION_FAILED;
+                        return this.Result = MailCheckResult.CONNECTION_FAILED;
                     }
 
                     try
@@ -77,14 +78,14 @@ namespace RalleTo.Mail.Mail
                         // ユーザ認証
                         if (AuthUser(this.Account.UserName, this.Account.Password, stream, ref streamBuffer, Logger) == false)
                         {
-                            return MailCheckResult.AUTH_FAILED;
+                            return this.Result = MailCheckResult.AUTH_FAILED;
                         }
 
                         // INBOXを選択
                         if (SelectMailbox("INBOX", stream, ref streamBuffer, Logger) == false)
                         {
                             Logout(stream, ref streamBuffer, Logger);
-                            return MailCheckResult.GET_MAIL_HEADER_FAILED;
+                            return this.Result = MailCheckResult.GET_MAIL_HEADER_FAILED;
                         }
 
                         List<MailInfo> fetchedMailBox = new List<MailInfo>();
@@ -97,28 +98,28 @@ namespace RalleTo.Mail.Mail
                         Logout(stream, ref streamBuffer, Logger);
 
                         this.FetchResult = fetchedMailBox;
-                        return MailCheckResult.SUCCEEDED;
+                        return this.Result = MailCheckResult.SUCCEEDED;
                     }
                     catch (Exception)
                     {
-                        return MailCheckResult.CONNECTION_FAILED;
+                        return this.Result = MailCheckResult.CONNECTION_FAILED;
                     }
                 }
             }
             catch (Exception)
             {
                 // サーバに接続できない場合も接続失敗となる
-                return MailCheckResult.CONNECTION_FAILED;
+                return this.Result = MailCheckResult.CONNECTION_FAILED;
             }
         }
 
         /// <summary>
         /// サーバから受け取った文字列が"* OK"で始まるかどうか
         /// </summary>
-        /// <param name="stream">NetworkStreamオブジェクト</param>
+        /// <param name="stream">ストリーム</param>
         /// <param name="streamBuffer">バッファオブジェクト</param>
         /// <returns>始まる場合はtrue、それ意外はfalse</returns>
-        private static bool ReceivePrompt(NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private static bool ReceivePrompt(Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             string serverPrompt = NetworkStreamUtil.ReceiveSingleLineString(stream, ref streamBuffer);
             logger.Print(LogLevel.D, $"RECV>{serverPrompt}");
@@ -126,7 +127,7 @@ namespace RalleTo.Mail.Mail
             return serverPrompt.StartsWith("* OK");
         }
 
-        private bool AuthUser(string userName, string password, NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private bool AuthUser(string userName, string password, Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             //{tag} LOGIN {username} {passwd}
             var tag = GetCommandTag();
@@ -149,7 +150,7 @@ namespace RalleTo.Mail.Mail
             return "\"" + escaped + "\"";
         }
 
-        private bool SelectMailbox(string mailboxName, NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private bool SelectMailbox(string mailboxName, Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             var tag = GetCommandTag();
             string message = tag + " SELECT \"" + mailboxName + "\"\r\n";
@@ -160,7 +161,7 @@ namespace RalleTo.Mail.Mail
             return GetResponceCode(responces) == "OK";
         }
 
-        private IEnumerable<string> SearchMail(NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private IEnumerable<string> SearchMail(Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             var tag = GetCommandTag();
             string message = tag + " SEARCH ALL\r\n";
@@ -175,7 +176,7 @@ namespace RalleTo.Mail.Mail
             else return new string[] { };
         }
 
-        private MailInfo FetchHeader(int messageNumber, NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private MailInfo FetchHeader(int messageNumber, Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             var tag = GetCommandTag();
             string message = $"{tag} FETCH {messageNumber} RFC822.HEADER\r\n";
@@ -204,7 +205,7 @@ namespace RalleTo.Mail.Mail
             }
         }
 
-        private void Logout(NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private void Logout(Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             var message = GetCommandTag() + " LOGOUT\r\n";
             logger.Print(LogLevel.D, "SEND>" + message);
@@ -213,7 +214,7 @@ namespace RalleTo.Mail.Mail
             logger.Print(LogLevel.D, "RECV<" + responce);
         }
 
-        private string[] ReceiveImap4Responce(string tag, NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private string[] ReceiveImap4Responce(string tag, Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             logger.Print(LogLevel.D, $"Responce for tag {tag}");
             List<string> recvString = new List<string>();

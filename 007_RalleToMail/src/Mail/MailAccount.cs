@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Net.Security;
+using System.Net.Sockets;
 
 namespace RalleTo.Mail.Mail
 {
@@ -54,6 +57,11 @@ namespace RalleTo.Mail.Mail
         /// </summary>
         public int FetchIntervalMinutes { get; set; }
 
+        /// <summary>
+        /// SSL/TLSで接続するかどうか（通常はPOP3が995番、IMAP4が993番ポート）
+        /// </summary>
+        public bool UseSsl { get; set; }
+
         #endregion
 
         #region コンストラクタ
@@ -82,7 +90,26 @@ namespace RalleTo.Mail.Mail
                 Password = this.Password,
                 MaxFetchCount = this.MaxFetchCount,
                 FetchIntervalMinutes = this.FetchIntervalMinutes,
+                UseSsl = this.UseSsl,
             };
+        }
+
+        /// <summary>
+        /// 接続済みのTcpClientから通信に使うストリームを取得する。
+        /// UseSslの場合はサーバ証明書をServerNameで検証し、SSL/TLSで暗号化したストリームを返す。
+        /// </summary>
+        /// <param name="client">サーバに接続済みのTcpClient</param>
+        /// <returns>通信に使うストリーム</returns>
+        public Stream GetStream(TcpClient client)
+        {
+            if (this.UseSsl == false)
+            {
+                return client.GetStream();
+            }
+
+            var sslStream = new SslStream(client.GetStream());
+            sslStream.AuthenticateAsClient(this.ServerName);
+            return sslStream;
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using clUtils.io;
@@ -53,8 +54,8 @@ namespace RalleTo.Mail.Mail
         /// <returns>メール取得結果</returns>
         public MailCheckResult Fetch()
         {
-            // TcpClientオブジェクトを作成
-            TcpClient client = new TcpClient();
+            // TcpClientオブジェクトを作成（終了時に接続を閉じる）
+            using TcpClient client = new TcpClient();
             client.ReceiveTimeout = DEFAULT_TIMEOUT_TIME;
             client.SendTimeout = DEFAULT_TIMEOUT_TIME;
             try
@@ -64,14 +65,14 @@ namespace RalleTo.Mail.Mail
 
                 NetworkStreamBuffer streamBuffer = new NetworkStreamBuffer(RECEIVE_BUFFER_LENGTH) { Logger = this.Logger };
 
-                // TcpClientからNetworkStreamを取得する
-                using (NetworkStream stream = client.GetStream())
+                // TcpClientからストリームを取得する（SSL/TLSの設定ならサーバ証明書を検証して暗号化する）
+                using (Stream stream = this.Account.GetStream(client))
                 {
                     // サーバーから受信
                     if (ReceivePrompt(stream, ref streamBuffer, this.Logger) == false)
                     {
                         // サーバから受け取った文字列が"+"で始まらない場合は接続失敗となる
-                        return MailCheckResult.CONNECTION_FAILED;
+                        return this.Result = MailCheckResult.CONNECTION_FAILED;
                     }
 
                     try
@@ -79,13 +80,13 @@ namespace RalleTo.Mail.Mail
                         // ユーザ認証
                         if (AuthUser(this.Account.UserName, this.Account.Password, stream, ref streamBuffer, Logger) == false)
                         {
-                            return MailCheckResult.AUTH_FAILED;
+                            return this.Result = MailCheckResult.AUTH_FAILED;
                         }
 
                         int mailCount = GetMailCount(stream, ref streamBuffer, Logger);
                         if (mailCount < 0)
                         {
-                            return MailCheckResult.GET_MAIL_COUNT_FAILED;
+                            return this.Result = MailCheckResult.GET_MAIL_COUNT_FAILED;
                         }
 
                         int maxMailCount = mailCount <= this.Account.MaxFetchCount
@@ -101,7 +102,7 @@ namespace RalleTo.Mail.Mail
                             string uidl = GetMailUidl(cnt, stream, ref streamBuffer, Logger);
                             if (uidl == null)
                             {
-                                return MailCheckResult.GET_UIDL_FAILED;
+                                return this.Result = MailCheckResult.GET_UIDL_FAILED;
                             }
 
                             mailItem.MailID = uidl;
@@ -110,7 +111,7 @@ namespace RalleTo.Mail.Mail
                             string[] headerList = GetMailHeader(cnt, stream, ref streamBuffer, Logger);
                             if (headerList.Length == 0)
                             {
-                                return MailCheckResult.GET_MAIL_HEADER_FAILED;
+                                return this.Result = MailCheckResult.GET_MAIL_HEADER_FAILED;
                             }
 
                             var values = CreateHeaderDictionary(headerList);
@@ -129,12 +130,12 @@ namespace RalleTo.Mail.Mail
                         }
 
                         this.FetchResult = fetchedMailBox;
-                        return MailCheckResult.SUCCEEDED;
+                        return this.Result = MailCheckResult.SUCCEEDED;
                     }
                     catch (Exception ex)
                     {
                         Logger.Print(LogLevel.D, "例外発生： " + ex.ToString() + "\n" + ex.StackTrace.ToString());
-                        return MailCheckResult.CONNECTION_FAILED;
+                        return this.Result = MailCheckResult.CONNECTION_FAILED;
                     }
                     finally
                     {
@@ -147,8 +148,7 @@ namespace RalleTo.Mail.Mail
             {
                 Logger.Print(LogLevel.E, ex.Message);
                 Logger.Print(LogLevel.E, ex.StackTrace);
-                this.Result = MailCheckResult.CONNECTION_FAILED;
-                return this.Result;
+                return this.Result = MailCheckResult.CONNECTION_FAILED;
             }
         }
 
@@ -247,10 +247,10 @@ namespace RalleTo.Mail.Mail
         /// <summary>
         /// サーバから受け取った文字列が"+"で始まるかどうか
         /// </summary>
-        /// <param name="stream">NetworkStreamオブジェクト</param>
+        /// <param name="stream">ストリーム</param>
         /// <param name="streamBuffer">バッファオブジェクト</param>
         /// <returns>始まる場合はtrue、それ意外はfalse</returns>
-        private static bool ReceivePrompt(NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private static bool ReceivePrompt(Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             string serverPrompt = NetworkStreamUtil.ReceiveSingleLineString(stream, ref streamBuffer);
             logger.Print(LogLevel.D, $"RECV>{serverPrompt}");
@@ -263,10 +263,10 @@ namespace RalleTo.Mail.Mail
         /// </summary>
         /// <param name="userName">ユーザ名</param>
         /// <param name="password">パスワード</param>
-        /// <param name="stream">NetworkStreamオブジェクト</param>
+        /// <param name="stream">ストリーム</param>
         /// <param name="streamBuffer">バッファオブジェクト</param>
         /// <returns>認証に成功した場合はtrue、それ意外はfalse</returns>
-        private static bool AuthUser(string userName, string password, NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private static bool AuthUser(string userName, string password, Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             // ユーザ名送信
             string message = "USER " + userName + "\r\n";
@@ -297,10 +297,10 @@ namespace RalleTo.Mail.Mail
         /// <summary>
         /// メールの数を取得する
         /// </summary>
-        /// <param name="stream">NetworkStreamオブジェクト</param>
+        /// <param name="stream">ストリーム</param>
         /// <param name="streamBuffer">バッファオブジェクト</param>
         /// <returns>メールの数</returns>
-        private static int GetMailCount(NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private static int GetMailCount(Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             // STATコマンドを送信
             string message = "STAT\r\n";
@@ -323,10 +323,10 @@ namespace RalleTo.Mail.Mail
         /// メールのUIDLを取得する。
         /// </summary>
         /// <param name="index">メールのインデックス</param>
-        /// <param name="stream">NetworkStreamオブジェクト</param>
+        /// <param name="stream">ストリーム</param>
         /// <param name="streamBuffer">バッファオブジェクト</param>
         /// <returns>UIDL</returns>
-        private static string GetMailUidl(int index, NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private static string GetMailUidl(int index, Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             string message = "UIDL " + index.ToString() + "\r\n";
             logger.Print(LogLevel.D, "SEND>" + message);
@@ -348,10 +348,10 @@ namespace RalleTo.Mail.Mail
         /// メールのヘッダ部を取得する
         /// </summary>
         /// <param name="index">メールのインデックス</param>
-        /// <param name="stream">NetworkStreamオブジェクト</param>
+        /// <param name="stream">ストリーム</param>
         /// <param name="streamBuffer">バッファオブジェクト</param>
         /// <returns>メールのヘッダ部</returns>
-        private static string[] GetMailHeader(int index, NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        private static string[] GetMailHeader(int index, Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             // ※ヘッダ部のみを取得
             string message = "TOP " + index.ToString() + " 0\r\n";
@@ -398,8 +398,8 @@ namespace RalleTo.Mail.Mail
         /// <summary>
         /// サーバに対して切断のコマンドを送る
         /// </summary>
-        /// <param name="stream">NetworkStreamオブジェクト</param>
-        private static void Quit(NetworkStream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
+        /// <param name="stream">ストリーム</param>
+        private static void Quit(Stream stream, ref NetworkStreamBuffer streamBuffer, ILogger logger)
         {
             // Quitコマンドを送信
             string message = "QUIT\r\n";
