@@ -71,6 +71,10 @@ $東京:30 b=
             Assert.Equal("週末", data.GetTimeTable(Weekday.SAT).Title);
             Assert.Same(data.GetTimeTable(Weekday.SAT), data.GetTimeTable(Weekday.SUN));
             Assert.True(data.TimeTables.ContainsKey(Weekday.ALL));
+
+            // Every weekday has its own table but holidays have none: they still fall back to ALL.
+            var noHolidays = Parse("#毎日\n9: 00\n[MON][TUE][WED][THU][FRI]\n#平日\n10: 00\n[SAT][SUN]\n#週末\n11: 00\n");
+            Assert.Equal("毎日", noHolidays.GetTimeTable(Weekday.HOL).Title);
         }
 
         [Fact]
@@ -84,20 +88,25 @@ $東京:30 b=
             Assert.Equal(new[] { new DateTime(1, 1, 1, 23, 50, 0), new DateTime(1, 1, 2, 0, 15, 0) }, next.Select(d => d.DepartureTime));
             Assert.Equal(new[] { 'a', 'b' }, next[0].Notes.OrderBy(c => c));
             Assert.Equal("24:15", new NextDepartureViewModel { Dep = next[1] }.DepartureTime);
+
+            // Shortly after midnight the late train still to come goes first, then the day's first trains.
+            var afterMidnight = table.GetNextDepartures(new DateTime(2026, 12, 15, 0, 10, 0), 3);
+            Assert.Equal(new[] { new DateTime(1, 1, 2, 0, 15, 0), new DateTime(1, 1, 1, 23, 30, 0), new DateTime(1, 1, 1, 23, 50, 0) }, afterMidnight.Select(d => d.DepartureTime));
         }
 
         [Fact]
         public void ArrivalLinesReadBareOffsetsEqualsAndMarks()
         {
-            var data = Parse("$終点:10 a20 b= =\n$途中:5\n6: 00\n");
+            var data = Parse("$終点:10 a20 b= =\n$途中:5\n$支線:7 8\n6: 00\n");
             var arrivals = data.GetTimeTable(Weekday.MON).ArrivalTimeList;
 
-            Assert.Equal(new[] { "終点", "途中" }, arrivals.Select(a => a.StationName));
+            Assert.Equal(new[] { "終点", "途中", "支線" }, arrivals.Select(a => a.StationName));
             Assert.Equal(20, arrivals[0].Query(new[] { 'a' }.ToHashSet()));
             Assert.Equal(-1, arrivals[0].Query(new[] { 'b' }.ToHashSet()));
             Assert.Equal(-1, arrivals[0].Query(new[] { 'c' }.ToHashSet()));
             Assert.Equal(10, arrivals[0].Query('c'));
             Assert.Equal(5, arrivals[1].Query(new[] { 'a' }.ToHashSet()));
+            Assert.Equal(7, arrivals[2].Query('a'));   // of several bare numbers the first counts
         }
     }
 }

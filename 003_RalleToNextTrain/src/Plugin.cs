@@ -98,7 +98,15 @@ namespace RalleTo.NextTrain
 					if (!SavedTileIDList.Contains(savedID))
 					{
 						Logger.PrintPush(clUtils.log.LogLevel.Debug, $"[{nameof(AbstractNextTrainProvider)}] remove directory removed tile id [{savedConfigDir.FullName}]");
-						savedConfigDir.Delete(true);
+						// A failed delete is logged, and the log scope is still closed.
+						try
+						{
+							savedConfigDir.Delete(true);
+						}
+						catch (Exception ex)
+						{
+							Logger.Print(clUtils.log.LogLevel.E, ex.Message);
+						}
 						Logger.PrintPop();
 					}
 				}
@@ -108,6 +116,9 @@ namespace RalleTo.NextTrain
 				}
 			}
 
+			// The next save starts with an empty set, so a tile closed after this save loses its
+			// directory then.
+			SavedTileIDList.Clear();
 			Logger.PrintPop();
 		}
 

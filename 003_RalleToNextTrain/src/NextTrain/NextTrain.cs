@@ -41,8 +41,8 @@ namespace RalleTo.NextTrain.NextTrain
 		public Dictionary<Weekday, TimeTable> TimeTables { get; private set; }
 		public TimeTable GetTimeTable(Weekday wd)
 		{
-			// Weekdays with no table of their own fall back to the ALL table, which throws
-			// KeyNotFoundException if the parser removed ALL or it was never filled.
+			// Days with no table of their own fall back to the ALL table. The parser removes ALL
+			// only when every day, holidays included, has its own table.
 			if (!TimeTables.ContainsKey(wd)) { return TimeTables[Weekday.ALL]; }
 			return TimeTables[wd];
 		}
@@ -136,8 +136,9 @@ namespace RalleTo.NextTrain.NextTrain
 			// 24:01　となる
 			var ts = new DateTime(1, 1, 1, currentTime.Hour, currentTime.Minute, 0);
 			// Departures come back already sorted, so taking the first itemCount gives the nearest
-			// ones.
-			var deps = GetDepartures(ts);
+			// ones. Trains still to come past midnight (stored on day two) go first, then the
+			// day's own trains up to the same time on day two.
+			var deps = GetDepartures(ts.AddDays(1)).Concat(GetDepartures(ts).FindAll(d => d.DepartureTime < ts.AddDays(1)));
 			foreach (var d in deps)
 			{
 				result.Add(d);

@@ -38,8 +38,8 @@ namespace RalleTo.NextTrain.NextTrain
 					data.TimeTables.Add(wday, timeTable);
 				}
 			}
-			// Once all seven days have their own table, the implicit ALL block is dropped and only
-			// its arrival offsets are kept.
+			// Once all seven days and holidays have their own table, the implicit ALL block is
+			// dropped and only its arrival offsets are kept.
 			if (CheckContainsAllWeekday(data.TimeTables))
 			{
 				data.ArrivalTimeList.AddRange(data.TimeTables[Weekday.ALL].ArrivalTimeList);
@@ -220,14 +220,14 @@ namespace RalleTo.NextTrain.NextTrain
 					// 1 2 3 とか
 					if (int.TryParse(arriv, out aduration))
 					{
-						// A bare number applies to every train; a second bare number on the same
-						// line throws on Add.
-						at.Arrival.Add(ArrivalTime.TRAIN_ALL, aduration);
+						// A bare number applies to every train; of several bare numbers on the
+						// same line the first is kept.
+						at.Arrival.TryAdd(ArrivalTime.TRAIN_ALL, aduration);
 					}
 					// "==" を"="と表記するのか。よくわからないです。。。
 					else if (arriv == "=")
 					{
-						at.Arrival.Add(ArrivalTime.TRAIN_NOMARK, -1);
+						at.Arrival.TryAdd(ArrivalTime.TRAIN_NOMARK, -1);
 					}
 					// 意味ない"-"は排除して
 					// "-b" => {b,?} という処理なんだろうけどわかんないっす。
@@ -250,7 +250,7 @@ namespace RalleTo.NextTrain.NextTrain
 						{
 							// '-' and '*' are skipped as marks, so they never become keys here.
 							if (mark == '-' || mark == '*') continue; // マークされている列車
-							at.Arrival.Add(mark, dur);
+							at.Arrival.TryAdd(mark, dur);
 						}
 
 					}
@@ -262,7 +262,7 @@ namespace RalleTo.NextTrain.NextTrain
 		}
 		private bool CheckContainsAllWeekday(Dictionary<Weekday, TimeTable> timetables)
 		{
-			foreach (var wd in new Weekday[] { Weekday.SUN, Weekday.MON, Weekday.TUE, Weekday.WED, Weekday.THU, Weekday.FRI, Weekday.SAT })
+			foreach (var wd in new Weekday[] { Weekday.SUN, Weekday.MON, Weekday.TUE, Weekday.WED, Weekday.THU, Weekday.FRI, Weekday.SAT, Weekday.HOL })
 			{
 				if (!timetables.ContainsKey(wd)) return false;
 			}
