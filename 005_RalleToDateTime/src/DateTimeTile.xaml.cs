@@ -175,9 +175,9 @@ namespace RalleTo.DateTime
             if (0 < vm.RemainTime)
             {
                 // A reminder is recomputed from the clock each tick rather than decremented, so it
-                // does not drift from the real time.
+                // does not drift from the real time; a late tick that passes the time gives 0.
                 vm.RemainTime = vm.UseTimerCountdown ? vm.RemainTime - 1
-                    : (int)(vm.ReminderTime - System.DateTime.Now).TotalSeconds + 1;
+                    : Math.Max(0, (int)(vm.ReminderTime - System.DateTime.Now).TotalSeconds + 1);
                 
                 UpdateTimerLabel(vm);
 

@@ -16,7 +16,7 @@ namespace RalleTo.DateTime.VM
         {
             // Values shown in the designer only.
             this.FormatCulture = "ja-jp";
-            this.DateFormat = "yyyy/mm/dd";
+            this.DateFormat = "yyyy/MM/dd";
             this.WeekdayFormat = "dddd";
         }
     }
