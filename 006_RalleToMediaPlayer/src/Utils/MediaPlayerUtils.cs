@@ -168,6 +168,9 @@ namespace RalleTo.MediaPlayer.Utils
                     long extHeaderSize = SyncSafe(extHeader, 0);
                     logger.Print(LogLevel.ALL, $"ID3 extend header size. {extHeaderSize}");
                     pos += readLen;
+                    // The rest of the extended header is skipped. Its v2.3 size leaves out the
+                    // four size bytes, and its v2.4 size counts them.
+                    pos = (int)fs.Seek(id3_header[3] == 0x3 ? extHeaderSize - 2 : extHeaderSize - 6, SeekOrigin.Current);
                 }
 
                 // Frames are read back to back until the next header is not a valid frame ID, such
@@ -483,8 +486,8 @@ namespace RalleTo.MediaPlayer.Utils
                 UInt32 objectSize = (UInt32)(header[16] + (header[17] << 8) + (header[18] << 16) + (header[19] << 24));
                 // The header object count is read as little-endian.
                 UInt32 numberHeaderObjects = (UInt32)(header[24] + (header[25] << 8));
-                // Starts at 1, so one fewer child object than the stored count is scanned.
-                for (int l = 1; l < numberHeaderObjects; ++l)
+                // Every child object that the stored count names is scanned.
+                for (int l = 0; l < numberHeaderObjects; ++l)
                 {
                     readLen = fs.Read(header, 0, 24);
                     pos += readLen;
@@ -519,8 +522,9 @@ namespace RalleTo.MediaPlayer.Utils
                                 byte[] authorBytes = new byte[authorLen];
                                 Array.Copy(bytes, (10 + titleLen), authorBytes, 0, authorLen);
                                 UnicodeEncoding ue = new UnicodeEncoding();
-                                mediaData.Title = ue.GetString(titleBytes);
-                                mediaData.Author = ue.GetString(authorBytes);
+                                // The stored lengths count the terminating NUL, which is dropped.
+                                mediaData.Title = ue.GetString(titleBytes).TrimEnd('\0');
+                                mediaData.Author = ue.GetString(authorBytes).TrimEnd('\0');
                                 logger.Print(LogLevel.ALL,$"title: {mediaData.Title}");
                                 logger.Print(LogLevel.ALL,$"author: {mediaData.Author}");
 

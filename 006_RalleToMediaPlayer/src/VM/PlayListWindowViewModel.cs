@@ -241,8 +241,9 @@ namespace RalleTo.MediaPlayer.VM
         private IEnumerable<MediaFile> FindNotExistedFiles(IEnumerable<MediaFile> newFiles, IEnumerable<MediaFile> currentFiles)
         {
             // ToList fixes the result before the caller starts adding to currentFiles, so the
-            // filter and the returned count are not re-evaluated against the grown list.
-            return newFiles.Where(x => (currentFiles.Any(y => (x.File.FullName == y.File.FullName)) == false))
+            // filter and the returned count are not re-evaluated against the grown list. A path
+            // found twice in the new files, e.g. a folder and a file in it, is added once.
+            return newFiles.DistinctBy(x => x.File.FullName).Where(x => (currentFiles.Any(y => (x.File.FullName == y.File.FullName)) == false))
                 .ToList();
         }
 

@@ -177,7 +177,9 @@ namespace RalleTo.MediaPlayer.Windows {
         }
 
         private void playMediaList_PreviewMouseMove(object sender, MouseEventArgs e) {
-            if(_dragStartPosition != null) {
+            // A press whose release was not seen (a drag cancelled or dropped elsewhere) starts no
+            // drag once the button is up.
+            if(_dragStartPosition != null && e.LeftButton == MouseButtonState.Pressed) {
                 var dragEndPosition = e.GetPosition( playMediaList );
 
                 // The drag starts only after the pointer moves more than 8 px in Manhattan
@@ -193,9 +195,10 @@ namespace RalleTo.MediaPlayer.Windows {
                     var dragSourceItem = GetListViewItem( playMediaList, e.GetPosition( playMediaList ) );
 
                     if(dragSourceItem != null) {
-                        // DoDragDrop blocks until the drop finishes; the Drop handler resets the
-                        // drag state.
+                        // DoDragDrop blocks until the drag ends, so the drag state is reset here
+                        // too: a cancelled drag or a drop outside the list never reaches Drop.
                         var data = DragDrop.DoDragDrop( playMediaList, dragSourceItem, DragDropEffects.Copy );
+                        _dragStartPosition = null;
                     }
                 }
             }
