@@ -247,7 +247,15 @@ namespace RalleTo.Rss
 					if (!SavedTileIDList.Contains(guidInst))
 					{
 						Logger.PrintPush(LogLevel.INFO, "[RssReaderProvider] remove directory removed tile id [" + uidDir.FullName + "]");
-						uidDir.Delete(true);
+						// 削除に失敗しても記録して、ログの階層は必ず戻す
+						try
+						{
+							uidDir.Delete(true);
+						}
+						catch (Exception ex)
+						{
+							Logger.Print(LogLevel.E, ex.Message);
+						}
 						Logger.PrintPop();
 					}
 				}
@@ -257,6 +265,8 @@ namespace RalleTo.Rss
 				}
 			}
 
+			// 次回の保存は空の一覧から始めるので、この後で閉じたタイルの設定ディレクトリはその時に削除される
+			SavedTileIDList.Clear();
 			Logger.PrintPop();
 		}
 

@@ -145,31 +145,33 @@ namespace RalleTo.Rss
 				{
 					try
 					{
-						// Runs on a background thread; any failure is swallowed and leaves the old
+						// Runs on a background thread; a failure is logged and leaves the old
 						// articles shown.
 						var data = FeedReaderUtils.GetFeed(dc.Config.URL, AppControllerProvider.Instance.Logger);
-
-						// 新規分の項目をマージして表示件数を絞る
-						var mergedArticle = FeedReaderUtils.MargeArticle(dc.Articles, data.Articles, dc.Config.FeedCount);
-
-						dc.FeedTitle = data.NewsTitle;
-						dc.Articles = mergedArticle;
 
 						// ここで再代入してDataBindingを最初に起動しておく
 						Dispatcher.Invoke(
 							new Action(
 								delegate
 								{
-									// Assigned on the UI thread so bindings see the new data, and
+									// 新規分の項目をマージして表示件数を絞る
+									// Merged and assigned on the UI thread, so two fetches never
+									// change the articles at once and bindings see the new data;
 									// the article countdown restarts only after a successful fetch.
+									var mergedArticle = FeedReaderUtils.MargeArticle(dc.Articles, data.Articles, dc.Config.FeedCount);
+
+									dc.FeedTitle = data.NewsTitle;
+									dc.Articles = mergedArticle;
+
 									tile.DataContext = dc;
 									tile._remainTimeViewChange = dc.Config.FeedRefreshCount;
 								}
 							)
 						);
 					}
-					catch (Exception)
+					catch (Exception ex)
 					{
+						AppControllerProvider.Instance.Logger.Print(clUtils.log.LogLevel.E, $"feed load failed [{dc.Config.URL}]: {ex.Message}");
 					}
 				}
 			));
