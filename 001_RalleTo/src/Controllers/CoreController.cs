@@ -31,11 +31,12 @@ public partial class CoreController : IAppController
     /// </summary>
     private List<ShownWindowInfo> WindowStatus { get; set; }
     /// <summary>
-    /// The logger argument is not stored; Logger stays as the constructor set it. Providers is null
-    /// until this runs, so every window, session and shutdown call needs Init first.
+    /// The logger argument replaces the one the constructor set. Providers is null until this
+    /// runs, so every window, session and shutdown call needs Init first.
     /// </summary>
     public IAppController Init(ILogger logger)
     {
+        Logger = logger;
         InitController();
         return this;
     }

@@ -81,21 +81,27 @@ namespace RalleTo.Utils
         {
             logger.PrintPush(clUtils.log.LogLevel.DEBUG, "write json file " + path);
             // FileMode.Create truncates an existing file, so a failed serialization leaves the
-            // target file empty or partial.
-            using (BinaryWriter binaryWriter = new BinaryWriter(File.Open(path, FileMode.Create)))
+            // target file empty or partial. The log scope is closed even when writing throws.
+            try
             {
-                JsonSerializerOptions settings = new JsonSerializerOptions()
+                using (BinaryWriter binaryWriter = new BinaryWriter(File.Open(path, FileMode.Create)))
                 {
-                    WriteIndented = true,
-                };
-                var byteJson = JsonSerializer.SerializeToUtf8Bytes(o, settings);
-                // Decodes without a byte order mark only to log the JSON text; the bytes written
-                // to disk are the serializer's output unchanged.
-                String s = new UTF8Encoding(false).GetString(byteJson);
-                logger.Print(clUtils.log.LogLevel.DEBUG, s);
-                binaryWriter.Write(byteJson);
+                    JsonSerializerOptions settings = new JsonSerializerOptions()
+                    {
+                        WriteIndented = true,
+                    };
+                    var byteJson = JsonSerializer.SerializeToUtf8Bytes(o, settings);
+                    // Decodes without a byte order mark only to log the JSON text; the bytes written
+                    // to disk are the serializer's output unchanged.
+                    String s = new UTF8Encoding(false).GetString(byteJson);
+                    logger.Print(clUtils.log.LogLevel.DEBUG, s);
+                    binaryWriter.Write(byteJson);
+                }
             }
-            logger.PrintPop();
+            finally
+            {
+                logger.PrintPop();
+            }
         }
 
         /// <summary>
@@ -109,7 +115,9 @@ namespace RalleTo.Utils
             logger.PrintPush(clUtils.log.LogLevel.DEBUG, $"read json file {path}");
             try
             {
-                using (BinaryReader binaryReader = new BinaryReader(File.Open(path, FileMode.Open)))
+                // Opened for reading only, so a read-only file or one another program is reading
+                // still loads.
+                using (BinaryReader binaryReader = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read)))
                 {
                     var fi = new FileInfo(path);
                     // Reads the whole file in one buffer; the cast to int limits this to files

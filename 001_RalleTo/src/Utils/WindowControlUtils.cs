@@ -212,22 +212,25 @@ namespace RalleTo.Utils
             {
                 // Snap threshold of 16 pixels: a window with Left 1290 on a screen starting at X
                 // 1280 moves to 1280. Screen bounds are device pixels while Left is in WPF units,
-                // so the two only line up at 100% scaling.
-                if (Math.Abs((wnd.Left) - s.Bounds.X) < 16)
+                // so the bounds are divided by the window's DPI scale first: at 150% a screen
+                // starting at X 1920 starts at 1280.
+                var dpi = VisualTreeHelper.GetDpi(wnd);
+                var bounds = new Rect(s.Bounds.X / dpi.DpiScaleX, s.Bounds.Y / dpi.DpiScaleY, s.Bounds.Width / dpi.DpiScaleX, s.Bounds.Height / dpi.DpiScaleY);
+                if (Math.Abs((wnd.Left) - bounds.X) < 16)
                 {
-                    wnd.Left = s.Bounds.X;
+                    wnd.Left = bounds.X;
                 }
-                else if (Math.Abs((wnd.Left + wnd.Width) - (s.Bounds.X + s.Bounds.Width)) < 16)
+                else if (Math.Abs((wnd.Left + wnd.Width) - (bounds.X + bounds.Width)) < 16)
                 {
-                    wnd.Left = s.Bounds.X + s.Bounds.Width - wnd.Width;
+                    wnd.Left = bounds.X + bounds.Width - wnd.Width;
                 }
-                if (Math.Abs((wnd.Top) - s.Bounds.Y) < 16)
+                if (Math.Abs((wnd.Top) - bounds.Y) < 16)
                 {
-                    wnd.Top = s.Bounds.Y;
+                    wnd.Top = bounds.Y;
                 }
-                else if (Math.Abs((wnd.Top + wnd.Height) - (s.Bounds.Y + s.Bounds.Height)) < 16)
+                else if (Math.Abs((wnd.Top + wnd.Height) - (bounds.Y + bounds.Height)) < 16)
                 {
-                    wnd.Top = s.Bounds.Y + s.Bounds.Height - wnd.Height;
+                    wnd.Top = bounds.Y + bounds.Height - wnd.Height;
                 }
             }
         }
