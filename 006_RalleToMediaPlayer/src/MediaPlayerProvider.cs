@@ -139,7 +139,8 @@ namespace RalleTo.MediaPlayer {
 
             var encoding = new UTF8Encoding(false);
 
-            using(var reader = new FileStream( playlistFile.FullName, FileMode.Open )) {
+            // Opened for reading only, so a read-only playlist file still loads.
+            using(var reader = new FileStream( playlistFile.FullName, FileMode.Open, FileAccess.Read )) {
                 // The whole file is read into one buffer sized from FileInfo.Length. The cast to
                 // int below limits this to files under 2 GB.
                 var dataBytes = new byte[playlistFile.Length];
