@@ -148,8 +148,8 @@ namespace RalleTo.MediaPlayer.Utils
             {
                 int pos = 0;
                 // id3 (max 10 bytes)
-                byte[] id3_header = new byte[10];
-                int readLen = fs.Read(id3_header, pos, 10);
+                byte[] id3_header = new byte[MP3_MINIMUM_HEADER_LENGTH];
+                int readLen = fs.Read(id3_header, pos, (int)MP3_MINIMUM_HEADER_LENGTH);
                 // V3 "ID3" V4 "ID4"
                 logger.Print(LogLevel.ALL, $"mp3 header. {id3_header[0]:x}, {id3_header[1]:x}, {id3_header[2]:x}");
                 logger.Print(LogLevel.ALL, $"ID3 tag version. {id3_header[3]:x}, {id3_header[4]:x}");
@@ -360,7 +360,7 @@ namespace RalleTo.MediaPlayer.Utils
             // The MIME text is decoded but not used; the image decoder detects the format from the
             // bytes.
             string? mimeType = new UTF8Encoding(false).GetString(artwork, (int)mimePos, (int)(mimeEnd - mimePos));
-            pos = (int)mimeEnd + 1;
+            pos = mimeEnd + 1;
             if (pos >= size)
             {
                 return null;
@@ -383,7 +383,7 @@ namespace RalleTo.MediaPlayer.Utils
                     return null;
                 }
                 // Skips past the two-byte terminator.
-                pos = (int)textEnd + 2;
+                pos = textEnd + 2;
             }
             else
             {
@@ -392,8 +392,8 @@ namespace RalleTo.MediaPlayer.Utils
                 {
                     return null;
                 }
-                string text = new UTF8Encoding(false).GetString(artwork, (int)pos, (int)(textEnd - pos));
-                pos = (int)textEnd + 1;
+                string text = new UTF8Encoding(false).GetString(artwork, pos, textEnd - pos);
+                pos = textEnd + 1;
             }
             // If pos equals size, the image array is empty and decoding fails, so the result is
             // null.
